@@ -1,0 +1,15 @@
+using UnityEngine;
+
+class LevelReader
+{
+    public static LevelData GetLevelData(int level)
+    {
+        // Loads Resources/Levels/<level> as JSON; a missing asset leaves reader null and throws on
+        // .text.
+        var reader = Resources.Load("Levels/" + level.ToString()) as TextAsset;
+        var readText = reader.text;
+        var serializedTurretDatas = JsonUtility.FromJson<LevelData>(readText);
+
+        return serializedTurretDatas;
+    }
+}
