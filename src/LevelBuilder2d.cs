@@ -237,10 +237,9 @@ public class LevelBuilder2d : MonoBehaviour
                     createdCellObject = CreateObjectAtPosition(objectType, currentPosition);
                 }
 
-                cells[y, x] = createdCellObject;
-
                 if (!isFakeCell)
                 {
+                    cells[y, x] = createdCellObject;
                     // The grid is filled in (row, column) order, matching the cells array.
                     LevelGrid.FillCell(new Vector2Int(y, x), objectType);
                 }

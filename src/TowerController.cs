@@ -600,6 +600,9 @@ public class TowerController : MonoBehaviour, ITower
 
     void UpdateParameters()
     {
+        // AddTower upgrades a tower right after Instantiate, before its Start has run.
+        _tr = transform;
+        _animationHelper = gameObject.GetComponentInChildren<SpineAnimationPlayer>();
         _damage = TowersHelper.GetDamage(_type, _level);
         _range = TowersHelper.GetRange(_type, _level);
         _fireDelay = TowersHelper.GetFireDelay(_type, _level);
