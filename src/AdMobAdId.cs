@@ -1,0 +1,5 @@
+public enum AdMobAdId
+{
+    Interstitial,
+    GoldIncrease
+}

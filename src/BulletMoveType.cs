@@ -1,0 +1,5 @@
+public enum BulletMoveType
+{
+    Straight,
+    Rocket
+}

@@ -1,0 +1,4 @@
+public interface IDropItemDelegate
+{
+    void ItemCollected();
+}

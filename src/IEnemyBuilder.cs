@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IEnemyBuilder
+{
+    GameObject CreateEnemy(EnemyType type, int health, int price, bool boss, IEnemyDelegate enemyDelegate);
+}

@@ -1,0 +1,5 @@
+public interface IPurchaserDelegate
+{
+    void PurchasingComplete();
+    void PurchaserInitializingComplete();
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LevelObjectPrefabWithSettings
+{
+    public GameObject prefab;
+    public bool isFlipped;
+}

@@ -1,0 +1,5 @@
+public enum SoundTypes
+{
+    CrystallCollected,
+    BigLightning
+}
