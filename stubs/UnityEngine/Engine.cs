@@ -289,7 +289,8 @@ namespace UnityEngine {
                 foreach (var e in (IList)v) { var me = Map(e, map); n.Add(me == Keep ? e : me); }
                 return n;
             }
-            if (v is Delegate || !t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? "").StartsWith("System"))
+            if (v is Delegate d) return d.Target != null && map.TryGetValue(d.Target, out var target) ? Delegate.CreateDelegate(t, target, d.Method) : v;
+            if (!t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? "").StartsWith("System"))
                 return Keep;
             var c = JsonUtility.New(t);
             map[v] = c;

@@ -15,6 +15,7 @@ namespace UnityEngine.Events {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    [System.Serializable]
     public class UnityEvent {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
@@ -23,6 +24,7 @@ namespace UnityEngine.Events {
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
+    [System.Serializable]
     public class UnityEvent<T0> {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
@@ -67,6 +69,7 @@ namespace UnityEngine.UI {
     }
 
     public class Button : Selectable, IPointerClickHandler {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
