@@ -273,7 +273,6 @@ namespace UnityEngine {
 
     public static class Random {
         static System.Random rng = new System.Random();
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         // [0, 1] with both ends included, as in Unity
         public static float value => rng.Next(16777217) / 16777216f;
         public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min;
