@@ -76,7 +76,7 @@ static class Play
             Array.Fill(level.field[2].cells, 1);
             level.field[2].cells[0] = 10;
             level.field[2].cells[8] = 20;
-            level.path1.AddRange(new[] { new Vector2Int(2, 0), new Vector2Int(2, 8) });
+            level.path1.Add(new Vector2Int(2, 8));
         }
         level.waves.AddRange(waves);
         level.towers.AddRange(towers);
