@@ -246,6 +246,7 @@ public class Lightning : MonoBehaviour
         _targetPosition = startPoint;
         _targetTransform = target;
         _previousPosition = startPoint;
+        _targetController = null;
 
         if (_targetTransform != null)
         {

@@ -25,6 +25,7 @@ public class SpecialAbilitiesController : MonoBehaviour, IDragButtonsDelegate, I
     private Vector2 _strikePoint;
     private bool _isDragged;
     private bool _skillHintShown;
+    private bool _skillUsed;
     private int _killedEnemies;
 
     void Start()
@@ -82,7 +83,7 @@ public class SpecialAbilitiesController : MonoBehaviour, IDragButtonsDelegate, I
     /// </summary>
     public bool ShowSkillHint()
     {
-        _skillHintShown = GameController.SelectedLevel == SKILL_HINT_LEVEL;
+        _skillHintShown = GameController.SelectedLevel == SKILL_HINT_LEVEL && !_skillUsed;
         if (_skillHintShown)
         {
             _interfaceController.ShowHintNumber(SKILL_HINT_NUMBER);
@@ -98,8 +99,8 @@ public class SpecialAbilitiesController : MonoBehaviour, IDragButtonsDelegate, I
             return;
         }
         SetCrystals(crystals - Constants.LIGHTNING_ABILITY_PRICE);
+        _skillUsed = true;
 
-        Transform target = FindNearestEnemy(point);
         if (_lightning == null)
         {
             _lightning = Instantiate(_lightningPrefab).GetComponent<Lightning>();
@@ -107,7 +108,8 @@ public class SpecialAbilitiesController : MonoBehaviour, IDragButtonsDelegate, I
         _lightning.gameObject.SetActive(true);
         _lightning.Damage = LIGHTNING_DAMAGE;
         _lightning.Jumps = LIGHTNING_JUMPS;
-        _lightning.SetTarget(target, target != null ? target.position : (Vector3)point);
+        // The bolt falls on the drop point and jumps from there to the enemies within its reach.
+        _lightning.SetTarget(null, point);
         SoundController.Play(SoundTypes.BigLightning);
         CameraShaker.Shake();
 
@@ -116,22 +118,6 @@ public class SpecialAbilitiesController : MonoBehaviour, IDragButtonsDelegate, I
             _skillHintShown = false;
             _interfaceController.RemoveHintAboutStartGame();
         }
-    }
-
-    private static Transform FindNearestEnemy(Vector2 point)
-    {
-        Transform nearest = null;
-        float nearestDistance = float.MaxValue;
-        foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy"))
-        {
-            float distance = Vector2.Distance(enemy.transform.position, point);
-            if (enemy.activeInHierarchy && distance < nearestDistance)
-            {
-                nearest = enemy.transform;
-                nearestDistance = distance;
-            }
-        }
-        return nearest;
     }
 
     #region IDragButtonsDelegate

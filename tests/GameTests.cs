@@ -217,23 +217,29 @@ public class GameTests
         Assert.Equal("1", Play.Text("WavesText"));
     }
 
-    // Job 9: every tenth enemy killed drops a crystal.
+    // Job 9: every tenth enemy killed drops a crystal; the lightning falls where it is dropped.
     [Fact]
     public void CrystalsAreCollectedSpentOnLightningAndBought()
     {
-        Play.Fresh("CrystalsCount=30");
-        Play.Level(1, false, new[] { Play.Wave(11) });
+        Play.Fresh("CrystalsCount=55");
+        Play.Level(1, true, new[] { Play.Wave(30, 140) });
         GameController game = Play.Start(1);
-        Assert.Equal("30", Play.Text("CrystalsText"));
-        Play.Build(Vector2.zero);
+        Assert.Equal("55", Play.Text("CrystalsText"));
+        Play.Build(new Vector2(0, 2));
         for (int i = 0; i < 10; i++)
         {
-            game.EnemyDead(new Vector3(2, 1), 5);
+            game.EnemyDead(new Vector3(2, -1), 5);
         }
-        Play.Do("tap 2 1");
+        Play.Do("tap 2 -1", "wait 3");
+        Assert.Equal("56", Play.Text("CrystalsText"));
+        int gold = Gold;
+        Play.Do("drag SkillButton 4 -2", "wait 1");
         Assert.Equal("31", Play.Text("CrystalsText"));
-        Play.Do("drag SkillButton 0 0");
+        Assert.Equal(gold, Gold);
+        Vector3 enemy = GameObject.FindGameObjectsWithTag("Enemy").First().transform.position;
+        Play.Do(FormattableString.Invariant($"drag SkillButton {enemy.x} {enemy.y}"), "wait 1");
         Assert.Equal("6", Play.Text("CrystalsText"));
+        Assert.True(Gold > gold);
         Play.Do("drag SkillButton 0 0");
         Assert.Equal("6", Play.Text("CrystalsText"));
         Play.Do("click InAppsButton");
@@ -290,6 +296,12 @@ public class GameTests
         Assert.False(Play.Shown("StartGameHint/HintText"));
         Assert.True(Play.Shown("TutorialNode/TutorialHandLeft"));
         Play.Do("drag SkillButton 0 0");
+        Assert.False(Play.Shown("StartGameHint"));
+
+        // The skill used before the first tower: no skill hint after it.
+        Play.Game(5, "CrystalsCount=25");
+        Play.Do("drag SkillButton 0 0");
+        Play.Build(spot);
         Assert.False(Play.Shown("StartGameHint"));
     }
 
