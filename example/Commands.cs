@@ -32,7 +32,7 @@ public static class Commands
                 case "click 2": Click(FindButton(words[1])); break;
                 case "tap 3": Tap(Point(words[1], words[2])); break;
                 case "drag 4": Drag(GameObject.Find(words[1]) ?? throw new BadCommand("no " + words[1] + " on the screen"), Point(words[2], words[3])); break;
-                case "key 2": Engine.PressKeys(words[1].Split('+').Select(Key).ToArray()); Engine.Step(); break;
+                case "key 2": Engine.PressKeys(words[1].Split('+').Select(Key).ToArray()); Engine.Step(); Engine.Step(); break;
                 case "wait 2": Engine.Run(Number(words[1])); break;
                 case "show 1": Show(); break;
                 case "quit 1": Application.Quit(); break;
@@ -45,17 +45,41 @@ public static class Commands
         }
     }
 
-    // As a click on the button: its triggers get the press and release, then onClick runs if it is interactable.
+    // The panels that cover the screen: while one is open, only the buttons of the newest one can be reached.
+    static readonly string[] Covers = { "PausePanel", "InAppsPanel", "WinGameScreen", "LoseGameScreen", "RateUsScreen", "JoinCommunityScreen", "iOSPanel" };
+
+    // As a finger on the button: the pointer goes down and up on its screen place where it has one (the field under it
+    // gets the press and release), every pointer handler on it gets them too, then onClick runs if it is interactable.
     static void Click(Button button)
     {
-        var data = new PointerEventData(EventSystem.current);
-        Send<EventTrigger>(button.gameObject, t => t.OnPointerDown(data));
-        Send<EventTrigger>(button.gameObject, t => t.OnPointerUp(data));
+        GameObject cover = Scenes.Panels.LastOrDefault(p => p && p.activeInHierarchy && Covers.Contains(p.name));
+        if (cover != null && !cover.GetComponentsInChildren<Button>().Contains(button))
+        {
+            Console.WriteLine(button.name + " is behind " + cover.name);
+            return;
+        }
+        RectTransform rect = button.GetComponent<RectTransform>();
+        bool placed = rect != null && rect.screenRect.size != Vector2.zero;
+        Vector2 place = placed ? rect.screenRect.center : Vector2.zero;
+        PointerEventData data = Data(place, place, Vector2.zero);
+        if (placed)
+        {
+            Hover(place);
+            Engine.SetPointer(place, true);
+            Engine.Step();
+        }
+        Send<IPointerDownHandler>(button.gameObject, h => h.OnPointerDown(data));
+        if (placed)
+        {
+            Engine.SetPointer(place, false);
+            Engine.Step();
+        }
+        Send<IPointerUpHandler>(button.gameObject, h => h.OnPointerUp(data));
         if (!button.IsInteractable())
         {
             Console.WriteLine(button.name + " is disabled");
         }
-        Send<Button>(button.gameObject, b => b.OnPointerClick(data));
+        Send<IPointerClickHandler>(button.gameObject, h => h.OnPointerClick(data));
         // A second frame, so a scene the click opens has run its Start.
         Engine.Step();
         Engine.Step();

@@ -456,9 +456,11 @@ public class GameController : MonoBehaviour, IInterfaceControllerDelegate, ILeve
         SceneLoader.LoadScene(0);
     }
 
+    /// <summary>
+    /// A press on a tower button; the chosen cell is kept for the click that may follow.
+    /// </summary>
     public void TowerDragStarted(int number)
     {
-        DeselectTower();
         _dragType = number;
         TowerTypes type = (TowerTypes)number;
         _editorGrid.SetCursorSizeAndRange(TowersHelper.GetSize(type), TowersHelper.GetRange(type, 1));
@@ -481,6 +483,7 @@ public class GameController : MonoBehaviour, IInterfaceControllerDelegate, ILeve
         {
             BuildTower((TowerTypes)_dragType, gridPosition);
             EndDrag();
+            DeselectTower();
             return;
         }
 
@@ -500,8 +503,12 @@ public class GameController : MonoBehaviour, IInterfaceControllerDelegate, ILeve
 
     public void GridClickedOutside()
     {
+        // A drag released over the UI only ends; the button's click then picks the tower.
+        if (_dragType == 0)
+        {
+            DeselectTower();
+        }
         EndDrag();
-        DeselectTower();
     }
 
     public bool IsCellEmpty(Vector2Int gridPosition)

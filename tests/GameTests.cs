@@ -182,7 +182,7 @@ public class GameTests
         Play.Game(1);
         Play.Do("click SpeedButton");
         Assert.Equal(2, Time.timeScale);
-        Play.Do("click PauseButton");
+        Play.Do("click PauseButton", "click SpeedButton");
         Assert.Equal(0, Time.timeScale);
         Assert.False(Play.Shown("BottomPanel"));
         Play.Do("key Escape");
