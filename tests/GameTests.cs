@@ -110,7 +110,7 @@ public class GameTests
 
         spot = Play.Spots(2)[0];
         tap = Play.Tap(spot);
-        Play.Game(2, "LevelFinished=9");
+        GameController game = Play.Game(2, "LevelFinished=9");
         Play.Build(spot);
         int gold = Gold;
         Play.Do(tap);
@@ -126,6 +126,12 @@ public class GameTests
         Assert.Equal(new[] { "36", "170", "MAX" }, new[] { "DamageText", "SellPriceText", "UpgradePriceText" }.Select(Play.Text));
         Assert.False(Play.Find("UpgradeButton").GetComponent<Button>().interactable);
 
+        // Sold in the pause between two waves, when no enemy is on the field to be killed and pay.
+        for (int frame = 0; frame < 3600 && !game.IsInvoking("StartNextWave"); frame++)
+        {
+            Engine.Step();
+        }
+        Assert.True(game.IsInvoking("StartNextWave"));
         gold = Gold;
         Play.Do("click SellButton");
         Assert.True(Play.Shown("SelectedTowerPanel"));
