@@ -236,11 +236,14 @@ public class BulletController : MonoBehaviour
 
     /// <summary>
     /// Target must not be null; its position is copied at once so the bullet has a point to fly to.
+    /// A bullet given out again by the pool starts its flight anew.
     /// </summary>
     public void SetTarget(Transform target) 
     {
         _target = target;
         _movePosition = _target.position;
+        _flyTime = 0f;
+        _rotateSpeed = 0f;
     }
 
     

@@ -180,6 +180,28 @@ public class GameTests
         Assert.NotNull(BulletsPool.Instance().GetBullet(TowerTypes.Frost));
     }
 
+    // Job 6: a rocket given out again by the pool leaves the launcher as fast as a new one.
+    [Fact]
+    public void AReusedRocketStartsItsFlightAnew()
+    {
+        Play.Fresh();
+        BulletController rocket = Scenes.Set(new GameObject("Rocket", typeof(BulletController)).GetComponent<BulletController>(),
+            "_moveType", BulletMoveType.Rocket, "_hitDistance", 0.1f);
+        Transform target = new GameObject("Target").transform;
+        target.position = new Vector3(0, 10);
+        for (int flight = 0; flight < 2; flight++)
+        {
+            rocket.transform.position = Vector3.zero;
+            rocket.gameObject.SetActive(true);
+            rocket.SetTarget(target);
+            Engine.Step();
+            // 20 units a second, and half as fast again for the first 0.3 s.
+            Assert.Equal(1f, rocket.transform.position.y, 3);
+            Engine.Run(1);
+            Assert.False(rocket.gameObject.activeSelf);
+        }
+    }
+
     // Job 7.
     [Fact]
     public void SpeedPauseInAppsRestartAndMainMenu()
