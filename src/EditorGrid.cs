@@ -32,6 +32,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
                 _timeToHideLineRenderer -= Time.deltaTime;
                 if (_timeToHideLineRenderer <= 0f) {
                     _lineRenderer.enabled = false;
+                    _timeToHideLineRenderer = 0f;
                 }
             }
         }
@@ -133,10 +134,13 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
             indexPositionForMouse.x < _grid.GetLength(0) &&
             indexPositionForMouse.y < _grid.GetLength(1);
 
-        // With no cursor assigned, the index is used without a bounds check, so a click outside
-        // the grid throws IndexOutOfRangeException.
+        // With no cursor assigned, a click outside the grid is reported as outside.
         if (_cursorTransform == null) {
-            _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(worldPositionForCenter), worldPositionForCenter, indexPosition, (BlockType)_grid[indexPosition.x, indexPosition.y]);
+            if (isClickedInside) {
+                _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(worldPositionForCenter), worldPositionForCenter, indexPosition, (BlockType)_grid[indexPosition.x, indexPosition.y]);
+            } else {
+                _delegate.GridClickedOutside();
+            }
         } else if (!_cursorTransform.gameObject.activeInHierarchy) {
             if (isMouseClickedInside) {
                 _delegate.GridClicked(ConvertWorldPositionToCenterCellPosition(worldPosition), worldPosition, indexPositionForMouse, (BlockType)_grid[indexPositionForMouse.x, indexPositionForMouse.y]);
@@ -270,8 +274,11 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
     private void ShowLineRenderer() {
         if (_lineRenderer != null) {
             _lineRenderer.enabled = true;
-            // Update hides the border once this counts down to zero.
-            _timeToHideLineRenderer = 0.5f;
+            // Update hides the border once this counts down to zero; a permanent border keeps
+            // its negative timer.
+            if (_timeToHideLineRenderer >= 0f) {
+                _timeToHideLineRenderer = 0.5f;
+            }
         }
     }
 

@@ -84,6 +84,9 @@ public class FieldTests
         }
         grid.FillCell(new Vector2Int(1, 1), (int)BlockType.Road);
         grid.FillCell(new Vector2Int(0, 3), (int)BlockType.Road);
+        // With no cursor, as in the editor, a click off the grid is refused.
+        Play.Do("tap 9 9");
+        Assert.Equal(1, clicks.Refused);
         grid.SetCursorTransform(cursor);
         grid.SetTowerCursorTransform(new GameObject("TowerCursor", typeof(SpriteRenderer)).transform);
         grid.SetCursorRangeTransform(new GameObject("Range", typeof(SpriteRenderer)).transform);
@@ -97,7 +100,7 @@ public class FieldTests
         grid.SetCursorSizeAndRange(new Vector2Int(1, 2), 1);
         Play.Do("tap 1.1 -1.4");
         Assert.Single(clicks.Built);
-        Assert.Equal(4, clicks.Refused);
+        Assert.Equal(5, clicks.Refused);
     }
 
     [Fact]
