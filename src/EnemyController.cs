@@ -67,6 +67,10 @@ public class EnemyController : MonoBehaviour {
         _passedDistance         = 0f;
         if (_healthBar != null) {
             _healthBar.localScale = new Vector3(_initialHealthScale, _healthBar.localScale.y);
+        } else if (_activated) {
+            // Without a bar the enemy's own scale shrank with its health; Start sets it the first
+            // time.
+            _tr.localScale = new Vector3(_initialHealthScale, _initialHealthScale);
         }
     }
 

@@ -22,6 +22,23 @@ public class WaveTests
         Assert.Equal(enemies, string.Join(" ", Object.FindObjectsOfType<EnemyController>().Select(e => e.name.Replace("(Clone)", "")).OrderBy(n => n)));
     }
 
+    // Without a health bar an enemy shrinks as it is hurt; the pool gives it out again whole.
+    [Fact]
+    public void AnEnemyWithoutAHealthBarComesBackFromThePoolFullSize()
+    {
+        Play.Fresh();
+        var enemy = new GameObject("Enemy").AddComponent<EnemyController>();
+        Engine.Step();
+        Vector3 whole = enemy.transform.localScale;
+        enemy.SetInitial(10, 0, false, 1, 5);
+        enemy.SetDamage(5, 0);
+        Assert.True(enemy.transform.localScale.x < whole.x);
+        enemy.SetDamage(5, 0);
+        Assert.False(enemy.gameObject.activeSelf);
+        enemy.gameObject.SetActive(true);
+        Assert.Equal(whole, enemy.transform.localScale);
+    }
+
     // The level's own field without routes: the test reports each enemy as the enemies would.
     [Theory]
     [InlineData(0, 3)]
