@@ -140,20 +140,23 @@ public class LevelBuilder2d : MonoBehaviour
     public GameObject[,] BuildLevel(LevelData levelData,
                                     List<GameObject> decorationObjectsList = null, List<GameObject> towerObjectsList = null)
     {
-        _gameObjectPrefabsDictionary = new Dictionary<BlockType, LevelObjectPrefabWithSettings>();
-
-        // Entries mapped in the inspector take priority over the hard-coded switch in
-        // CreateObjectAtPosition. Dictionary.Add throws if two entries share a BlockType.
-        foreach (LevelObjectPrefabAndIDPair prefab in _gameObjectPrefabs)
+        // The pair array is cleared once the dictionary is built, so the dictionary is built on
+        // the first BuildLevel call of this instance and kept for the later ones.
+        if (_gameObjectPrefabs != null)
         {
-            LevelObjectPrefabWithSettings prefabWithSettings = new LevelObjectPrefabWithSettings{prefab = prefab.prefab, 
-                                                                                                isFlipped =prefab.isFlipped};
-            _gameObjectPrefabsDictionary.Add(prefab.type, prefabWithSettings);
-        }
+            _gameObjectPrefabsDictionary = new Dictionary<BlockType, LevelObjectPrefabWithSettings>();
 
-        // The pair array is cleared once the dictionary is built, so this loop has data only on
-        // the first BuildLevel call of this instance.
-        _gameObjectPrefabs = null;
+            // Entries mapped in the inspector take priority over the hard-coded switch in
+            // CreateObjectAtPosition. Dictionary.Add throws if two entries share a BlockType.
+            foreach (LevelObjectPrefabAndIDPair prefab in _gameObjectPrefabs)
+            {
+                LevelObjectPrefabWithSettings prefabWithSettings = new LevelObjectPrefabWithSettings{prefab = prefab.prefab, 
+                                                                                                    isFlipped =prefab.isFlipped};
+                _gameObjectPrefabsDictionary.Add(prefab.type, prefabWithSettings);
+            }
+
+            _gameObjectPrefabs = null;
+        }
 
         LevelData.CellsRow[] _field = levelData.field;
 
@@ -310,14 +313,14 @@ public class LevelBuilder2d : MonoBehaviour
     {
         Debug.Log($"Level pos = {_levelPosition}");
 
-        // Adds or subtracts 0.5 by sign before truncating, so cell-centre coordinates round away
-        // from zero. Example: -3.5 becomes -4 and 2.5 becomes 3.
-        int x = worldPoint.x > 0 ? (int)(worldPoint.x + 0.5f) : (int)(worldPoint.x - 0.5f);
-        int y = worldPoint.y > 0 ? (int)(worldPoint.y + 0.5f) : (int)(worldPoint.y - 0.5f);
+        // Whole cells from the field's top-left corner, rounded down, so odd and even field sizes
+        // both map. Example: an 8x6 field has its corner at (-4, 3).
+        int x = Mathf.FloorToInt(worldPoint.x - _levelPosition.x);
+        int y = Mathf.FloorToInt(_levelPosition.y - worldPoint.y);
 
-        // Result is (row, column). Continuing the 8x6 example, world (-3.5, 2.5) gives (3 - 3, -4
-        // - (-4)) = (0, 0).
-        Vector2Int cell = new Vector2Int((int)_levelPosition.y - y, x - (int)_levelPosition.x);
+        // Result is (row, column). Continuing the 8x6 example, world (-3.5, 2.5) gives (0, 0) and
+        // world (0.5, -0.5) gives (3, 4).
+        Vector2Int cell = new Vector2Int(y, x);
 
         return cell;
     }

@@ -27,12 +27,18 @@ public class FieldTests
 
         Assert.Equal(new Vector3(-4, 0), Object.FindObjectOfType<EnemySpawner>().transform.position);
         Assert.Equal(new Vector3(4, 0), Object.FindObjectOfType<EndPoint>().transform.position);
-        Assert.Equal(new Vector3(0, 1), builder.AddTower(TowerTypes.Simple, 1, new Vector2Int(1, 4), true).transform.position);
+        TowerController simple = builder.AddTower(TowerTypes.Simple, 1, new Vector2Int(1, 4), true);
+        // Selected before its Start has run.
+        simple.SetSelected(true);
+        Assert.Equal(new Vector3(0, 1), simple.transform.position);
         // Taller towers reach up from their cell, wider ones left.
         Assert.Equal(new Vector3(0, 1.5f), builder.AddTower(TowerTypes.Big, 1, new Vector2Int(1, 4), true).transform.position);
         Assert.Equal(new Vector3(-0.5f, 1), builder.AddTower(TowerTypes.Electro, 1, new Vector2Int(1, 4), true).transform.position);
         Assert.Equal(new Vector2Int(1, 4), builder.ConvertWorldPositionToGridPositionInCells(new Vector3(0, 1)));
         Assert.Equal(new Vector2Int(4, 0), builder.ConvertWorldPositionToGridPositionInCells(new Vector3(-4, -2)));
+        // Built again, on a field of even size.
+        builder.BuildLevel(new LevelData(8, 6));
+        Assert.Equal(new Vector2Int(3, 4), builder.ConvertWorldPositionToGridPositionInCells(new Vector3(0.5f, -0.5f)));
     }
 
     [Fact]
