@@ -57,6 +57,10 @@ public class TowerController : MonoBehaviour, ITower
 
     private AudioSource _audioSource;
     private SpineAnimationPlayer _animationHelper;
+    /// <summary>
+    /// This tower's shots still counted in sShotsWithSoundWhileLastMoment.
+    /// </summary>
+    private int _shotsWithSoundWhileLastMoment;
 
 
     public void Activate()
@@ -284,6 +288,7 @@ public class TowerController : MonoBehaviour, ITower
 
     private void DescreaseShotsWithSoundCount()
     {
+        _shotsWithSoundWhileLastMoment--;
         TowerController.sShotsWithSoundWhileLastMoment--;
         // Clamped at zero so the counter never goes negative.
         if (TowerController.sShotsWithSoundWhileLastMoment < 0)
@@ -418,8 +423,8 @@ public class TowerController : MonoBehaviour, ITower
         {
             float volume = 1;
             // First shot in a quiet moment plays at full volume half the time; with fewer than 3
-            // recent shots, volume is 0.9, 0.6 or 0.4 at 10, 25 and 65 percent; at 3 or more, it
-            // stays 1.
+            // recent shots, volume is 0.9, 0.6 or 0.4 at 10, 25 and 65 percent; at 3 or more, the
+            // shot is not heard.
             if (TowerController.sShotsWithSoundWhileLastMoment == 0 && Random.value < 0.5f)
             {
                 volume = 1;
@@ -440,6 +445,10 @@ public class TowerController : MonoBehaviour, ITower
                     volume = 0.4f;
                 }
             }
+            else
+            {
+                return;
+            }
 
             PlayShotSound(volume * _shotSoundVolumeMultipler);
         }
@@ -449,9 +458,16 @@ public class TowerController : MonoBehaviour, ITower
     {
         _audioSource.PlayOneShot(_shotSound, volume);
 
+        _shotsWithSoundWhileLastMoment++;
         TowerController.sShotsWithSoundWhileLastMoment++;
         // Each played shot counts for 0.4 s, after which the counter is decremented.
         Invoke("DescreaseShotsWithSoundCount", TowerController.cShowLastMomentDelay);
+    }
+
+    private void OnDestroy()
+    {
+        // The decrements still pending die with the tower, so its shots leave the counter now.
+        TowerController.sShotsWithSoundWhileLastMoment = Mathf.Max(0, TowerController.sShotsWithSoundWhileLastMoment - _shotsWithSoundWhileLastMoment);
     }
 
     bool IsTargetActive()

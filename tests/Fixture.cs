@@ -34,6 +34,7 @@ static class Play
         Static(typeof(Purchaser), "m_StoreController", null);
         StandardPurchasingModule.PayForTests = false;
         MainMenuController.s_ShouldOpenLevelSelect = false;
+        TowerController.sShotsWithSoundWhileLastMoment = 0;
         Constants.FingerOffset = new Vector3(0, 2, 0);
         Locale.currentLanguageHasBeenSet = false;
         Locale.PlayerLanguage = SystemLanguage.English;
