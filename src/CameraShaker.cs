@@ -42,9 +42,8 @@ public class CameraShaker : MonoBehaviour
             }
             else
             {
-                // A fixed camera is placed at the raw offset itself, so its default rest position
-                // is taken as the origin in x and y.
-                Vector3 position = new Vector3(deltaPosition.x, deltaPosition.y, _camTransform.localPosition.z);
+                // A fixed camera is placed at the offset from its default rest position.
+                Vector3 position = new Vector3(_cameraDefaultPosition.x + deltaPosition.x, _cameraDefaultPosition.y + deltaPosition.y, _camTransform.localPosition.z);
                 _camTransform.localPosition = position;
             }
 

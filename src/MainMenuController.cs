@@ -72,7 +72,8 @@ public class MainMenuController : MonoBehaviour, IPurchaserDelegate
         // more finished levels. The flag is set even when no helper is found.
         if (!noAds && !_isAdShowed && GameData.GetData(DataKey.LevelFinished) >= 3)
         {
-            AdMobHelper adController = GameObject.Find("AdMobHelper").gameObject.GetComponent<AdMobHelper>();
+            GameObject adObject = GameObject.Find("AdMobHelper");
+            AdMobHelper adController = adObject != null ? adObject.GetComponent<AdMobHelper>() : null;
             if (adController != null)
             {
                 adController.ShowInterstitial();

@@ -76,7 +76,7 @@ public class MoveByDrag : MonoBehaviour
         if (_isActive)
         {
 
-            if (Input.GetMouseButton(0))
+            if (Input.GetMouseButton(0) && Input.touchCount > 0)
             {
                 Touch touch = Input.GetTouch(0);
 

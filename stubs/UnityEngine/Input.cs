@@ -30,6 +30,7 @@ namespace UnityEngine {
         public static bool GetMouseButtonDown(int button) => button == 0 && _pressed;
         public static bool GetMouseButtonUp(int button) => button == 0 && _released;
         public static Vector3 mousePosition => pos;
+        public static int touchCount => held ? 1 : 0;
         public static Touch GetTouch(int index) => new Touch {
             position = pos, deltaPosition = delta,
             phase = _pressed ? TouchPhase.Began : _released ? TouchPhase.Ended : delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary
