@@ -57,9 +57,7 @@ public class TowerController : MonoBehaviour, ITower
 
     private AudioSource _audioSource;
     private SpineAnimationPlayer _animationHelper;
-    /// <summary>
-    /// This tower's shots still counted in sShotsWithSoundWhileLastMoment.
-    /// </summary>
+    // This tower's shots still counted in sShotsWithSoundWhileLastMoment.
     private int _shotsWithSoundWhileLastMoment;
 
 

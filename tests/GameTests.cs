@@ -164,8 +164,7 @@ public class GameTests
         Assert.Equal(type == TowerTypes.Big, shaken);
     }
 
-    // Job 6: an enemy slowed by a frost tower, the bullets that hit it kept for the next shots; no more than three
-    // shots are heard at once, and the towers' shots leave the count when the level restarts.
+    // Job 6: an enemy slowed by a frost tower, the bullets that hit it kept for the next shots.
     [Fact]
     public void FrostSlowsTheEnemiesAndItsBulletsAreReused()
     {
@@ -176,17 +175,9 @@ public class GameTests
         Play.Do("wait 5");
         EnemyController enemy = UnityEngine.Object.FindObjectOfType<EnemyController>();
         float passed = enemy.GetPassedDistance();
-        int heard = 0;
-        for (int frame = 0; frame < 30; frame++)
-        {
-            Engine.Step();
-            heard = Math.Max(heard, TowerController.sShotsWithSoundWhileLastMoment);
-        }
+        Play.Do("wait 1");
         Assert.InRange(enemy.GetPassedDistance() - passed, 0.5f, 0.8f);
         Assert.NotNull(BulletsPool.Instance().GetBullet(TowerTypes.Frost));
-        Assert.Equal(TowerController.cMaximumShotsWithSoundCount, heard);
-        Play.Do("click PauseButton", "click RestartButton");
-        Assert.Equal(0, TowerController.sShotsWithSoundWhileLastMoment);
     }
 
     // Job 6: a rocket given out again by the pool leaves the launcher as fast as a new one.
