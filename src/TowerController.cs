@@ -465,7 +465,10 @@ public class TowerController : MonoBehaviour, ITower
     private void OnDestroy()
     {
         // The decrements still pending die with the tower, so its shots leave the counter now.
-        TowerController.sShotsWithSoundWhileLastMoment = Mathf.Max(0, TowerController.sShotsWithSoundWhileLastMoment - _shotsWithSoundWhileLastMoment);
+        while (_shotsWithSoundWhileLastMoment > 0)
+        {
+            DescreaseShotsWithSoundCount();
+        }
     }
 
     bool IsTargetActive()
