@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 13: the level editor, saving under a data folder of the test's own.
+// The level editor, saving under a data folder of the test's own.
 public class EditorTests
 {
     static LevelData Edit(int level, bool autocomplete, params string[] commands)

@@ -15,7 +15,7 @@ public class GameTests
 
     static bool Over => Play.Shown("WinGameScreen") || Play.Shown("LoseGameScreen");
 
-    // Job 3: a player building simple towers where they cover most road, while the gold lasts.
+    // A player building simple towers where they cover most road, while the gold lasts.
     [Fact]
     public void LevelOneIsWonWithStarsSavedAndTheNextLevelOpens()
     {
@@ -43,7 +43,7 @@ public class GameTests
         Assert.Equal("0 / 5", Play.Text("WavesText"));
     }
 
-    // Job 3: the only tower sold, the enemies reach the exit until no lives are left.
+    // The only tower sold, the enemies reach the exit until no lives are left.
     [Fact]
     public void EnemiesReachingTheExitTakeLivesUntilTheLevelIsLost()
     {
@@ -61,7 +61,7 @@ public class GameTests
         Assert.Equal(0, Play.Saved("LevelFinished"));
     }
 
-    // Job 4: on a cell with ground above it, where a two-cell tower would fit.
+    // On a cell with ground above it, where a two-cell tower would fit.
     [Fact]
     public void TowersAreBuiltOnFreeGroundByTwoPicksOrADragWhenOpenedAndPaid()
     {
@@ -96,7 +96,6 @@ public class GameTests
         Assert.Equal(2, Towers.Length);
     }
 
-    // Job 5.
     [Fact]
     public void TheTowerPanelShowsItsNumbersUpgradesWhenOpenedAndSellsOnTheSecondPress()
     {
@@ -140,7 +139,7 @@ public class GameTests
         Assert.DoesNotContain(Towers, t => (Vector2)t.transform.position == spot);
     }
 
-    // Job 6: each tower alone by a road, against a wave of two weak enemies; explosions shake the camera.
+    // Each tower alone by a road, against a wave of two weak enemies; explosions shake the camera.
     [Theory]
     [InlineData(TowerTypes.Simple)]
     [InlineData(TowerTypes.Big)]
@@ -164,7 +163,7 @@ public class GameTests
         Assert.Equal(type == TowerTypes.Big, shaken);
     }
 
-    // Job 6: an enemy slowed by a frost tower, the bullets that hit it kept for the next shots.
+    // An enemy slowed by a frost tower, the bullets that hit it kept for the next shots.
     [Fact]
     public void FrostSlowsTheEnemiesAndItsBulletsAreReused()
     {
@@ -180,7 +179,7 @@ public class GameTests
         Assert.NotNull(BulletsPool.Instance().GetBullet(TowerTypes.Frost));
     }
 
-    // Job 6: a rocket given out again by the pool leaves the launcher as fast as a new one.
+    // A rocket given out again by the pool leaves the launcher as fast as a new one.
     [Fact]
     public void AReusedRocketStartsItsFlightAnew()
     {
@@ -202,7 +201,6 @@ public class GameTests
         }
     }
 
-    // Job 7.
     [Fact]
     public void SpeedPauseInAppsRestartAndMainMenu()
     {
@@ -232,7 +230,6 @@ public class GameTests
         Assert.Equal(1, Time.timeScale);
     }
 
-    // Job 8.
     [Fact]
     public void AnEndlessLevelHasFiveLivesAndCountsWavesWithoutEnd()
     {
@@ -245,7 +242,7 @@ public class GameTests
         Assert.Equal("1", Play.Text("WavesText"));
     }
 
-    // Job 9: every tenth enemy killed drops a crystal; the lightning falls where it is dropped.
+    // Every tenth enemy killed drops a crystal; the lightning falls where it is dropped.
     [Fact]
     public void CrystalsAreCollectedSpentOnLightningAndBought()
     {
@@ -284,7 +281,7 @@ public class GameTests
         Assert.Equal(106, Play.Saved("CrystalsCount"));
     }
 
-    // Job 10: a level of one enemy won.
+    // A level of one enemy won.
     [Theory]
     [InlineData(2, "", false, false, false)]
     [InlineData(3, "", true, false, false)]
@@ -305,7 +302,6 @@ public class GameTests
         Assert.Equal(community ? 1 : 0, Play.Saved("DeveloperCommunityJoinShowed"));
     }
 
-    // Job 11.
     [Fact]
     public void HintsLeadTheFirstTowerOnLevelOneAndTheSkillOnLevelFive()
     {
@@ -333,7 +329,6 @@ public class GameTests
         Assert.False(Play.Shown("StartGameHint"));
     }
 
-    // Job 12.
     [Fact]
     public void KeySSavesAScreenshot()
     {

@@ -8,7 +8,6 @@ using Xunit;
 // The menu scene: main menu, level select, the store, the player's language.
 public class MenuTests
 {
-    // Job 1.
     [Fact]
     public void MainMenuOpensLevelSelectWithAnAdAndItsButtonsDoTheirThings()
     {
@@ -33,7 +32,6 @@ public class MenuTests
         Assert.True(Engine.QuitRequested);
     }
 
-    // Job 2.
     [Fact]
     public void LevelSelectStartsAnOpenLevelInTheGameScene()
     {
@@ -107,7 +105,7 @@ public class MenuTests
         Assert.DoesNotContain("Ad:", Play.Screen.ToString());
     }
 
-    // Job 14: a language without strings of its own shows English; one with strings shows them, English where it lacks one.
+    // A language without strings of its own shows English; one with strings shows them, English where it lacks one.
     [Fact]
     public void LabelsAreInThePlayersLanguage()
     {
