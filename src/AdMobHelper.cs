@@ -16,8 +16,8 @@ public class AdMobHelper : MonoBehaviour
             return;
         }
 
-        string _appId = "YOUR_ADMOB_APP_ID";
-        MobileAds.Initialize(_appId);
+        string appId = "YOUR_ADMOB_APP_ID";
+        MobileAds.Initialize(appId);
         RequestInterstitial();
     }
 

@@ -13,11 +13,9 @@ public class CloudsGenerator : MonoBehaviour {
     _halfWorldHeight = worldSize.y / 2 + 3;
     var camera = Camera.main;
 
-    float cameraWidthWorld = camera.orthographicSize * 2f;
-    // orthographicSize * 2 is the view's world height; times the aspect ratio gives width, stored
-    // as _cameraSize.x.
-    var cameraHeightWorld = cameraWidthWorld / Screen.height * Screen.width;
-    _cameraSize = new Vector2(cameraHeightWorld, cameraWidthWorld);
+    float cameraHeightWorld = camera.orthographicSize * 2f;
+    var cameraWidthWorld = cameraHeightWorld / Screen.height * Screen.width;
+    _cameraSize = new Vector2(cameraWidthWorld, cameraHeightWorld);
     _cameraTransform = camera.transform;
 
 

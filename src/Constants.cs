@@ -139,16 +139,15 @@ public class Constants
 
     public static int GetStarsCountForEndlessLevel(int number, int wavesNumber)
     {
-        // The constants compared here are 10 and 20, so only endless levels 10, 20 and 30 award
-        // stars. The thresholds are 20 waves for 3 stars, 15 for 2 and 10 for 1, and anything else
-        // gives 0.
-        if (number == LEVEL_FINISHED_TO_SHOW_DEVELOPER_RATE_US || number == LIVES_COUNT || number == 30)
+        // Only endless levels 10, 20 and 30 award stars. The thresholds are 20 waves for 3 stars, 15
+        // for 2 and 10 for 1, and anything else gives 0.
+        if (number == 10 || number == 20 || number == 30)
         {
-            if (wavesNumber >= LIVES_COUNT)
+            if (wavesNumber >= 20)
                 return 3;
             if (wavesNumber >= 15)
                 return 2;
-            if (wavesNumber >= LEVEL_FINISHED_TO_SHOW_DEVELOPER_RATE_US)
+            if (wavesNumber >= 10)
                 return 1;
         }
         return 0;

@@ -177,9 +177,9 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
 
                 bool isPlaceForBuildTower = LevelAutoComplete.IsPlaceToBuild(_grid[indexY, indexX]);
                 // The delegate is asked whether the cell is empty; the cell fails if it is not.
-                bool isBusy = _delegate.IsCellEmpty(new Vector2Int(indexY, indexX));
+                bool isEmpty = _delegate.IsCellEmpty(new Vector2Int(indexY, indexX));
 
-                if (!isPlaceForBuildTower || !isBusy) {
+                if (!isPlaceForBuildTower || !isEmpty) {
                     return false;
                 }
             }

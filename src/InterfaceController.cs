@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
 {
-    #region constants
+    #region fields
 
     [SerializeField] private Text
         _goldText;
@@ -695,7 +695,7 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
         }
     }
 
-    #region private dragButtonsDelegate delegate
+    #region IDragButtonsDelegate
 
     public void ButtonSelected(int number)
     {

@@ -158,11 +158,11 @@ public class LevelBuilder2d : MonoBehaviour
             _gameObjectPrefabs = null;
         }
 
-        LevelData.CellsRow[] _field = levelData.field;
+        LevelData.CellsRow[] field = levelData.field;
 
         // Width comes from the first row alone, so every row is expected to have the same number
         // of cells.
-        Vector2Int fieldSize = new Vector2Int(_field[0].cells.Length, _field.Length);
+        Vector2Int fieldSize = new Vector2Int(field[0].cells.Length, field.Length);
 
         LevelGrid.GenerateGrid(fieldSize);
 
@@ -224,7 +224,7 @@ public class LevelBuilder2d : MonoBehaviour
                 bool isFakeCell = (y < 0 || x < 0 || y >= fieldSize.y || x >= fieldSize.x);
 
                 if(!isFakeCell)
-                    objectType = _field[y].cells[x];
+                    objectType = field[y].cells[x];
 
                 GameObject createdCellObject;
                 // Codes 10 to 20 are tied to a route. objectType % 10 picks the PathFinder, so 10

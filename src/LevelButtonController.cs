@@ -38,15 +38,15 @@ public class LevelButtonController : MonoBehaviour
         // icon 3 is default; 0 or less leaves all default, above 3 fills all.
         for (int i = 1; i <= 3; i++)
         {
-            var _starIcon = unlocked.transform.Find("StarIcon" + i.ToString()).GetComponent<Image>();
+            var starIcon = unlocked.transform.Find("StarIcon" + i.ToString()).GetComponent<Image>();
             
             if (i <= starsCount)
             {
-                _starIcon.color = _fullStarColor;
+                starIcon.color = _fullStarColor;
             }
             else
             {
-                _starIcon.color = _defaultStarColor;
+                starIcon.color = _defaultStarColor;
             }
         }
     }

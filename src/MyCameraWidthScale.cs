@@ -14,8 +14,8 @@ public class MyCameraWidthScale : MonoBehaviour
 
     void Start()
     {
-        float aspectRation = (float)Screen.height / (float)Screen.width;
-        float newOrthographicSize = _value * aspectRation / 2f;
+        float aspectRatio = (float)Screen.height / (float)Screen.width;
+        float newOrthographicSize = _value * aspectRatio / 2f;
         
         if (newOrthographicSize > MAX_CAMERA_ORTHOGRAPHIC_SIZE)
         {

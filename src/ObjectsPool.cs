@@ -20,7 +20,7 @@ public class ObjectsPool
             return null;
         }
 
-        GameObject ref_gameObject = null;
+        GameObject freeObject = null;
         _pool.TryGetValue(objectType, out List<GameObject> list);
         if (list != null)
         {
@@ -28,13 +28,13 @@ public class ObjectsPool
             {
                 if (!go.activeInHierarchy)
                 {
-                    ref_gameObject = go;
+                    freeObject = go;
                     break;
                 }
             }
         }
 
-        return ref_gameObject;
+        return freeObject;
     }
 
     public void AddToPool(GameObject gameObject, int objectType)

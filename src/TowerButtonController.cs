@@ -11,8 +11,8 @@ public class TowerButtonController : Button
     {
         var enabledImage = this.transform.Find("Enabled");
         enabledImage.gameObject.SetActive(enabled);
-        var DisabledImage = this.transform.Find("Disabled");
-        DisabledImage.gameObject.SetActive(!enabled);
+        var disabledImage = this.transform.Find("Disabled");
+        disabledImage.gameObject.SetActive(!enabled);
     }
 
     public void SetInteractable(bool interactable)

@@ -487,15 +487,14 @@ public class TowerController : MonoBehaviour, ITower
         // lost.
         if (!IsTargetActive() || !IsPositionInsideShotRange(_target.position))
         {
-            _target = FindNearlestTarget();
+            _target = FindMostAdvancedTarget();
         }
     }
 
-    Transform FindNearlestTarget()
+    Transform FindMostAdvancedTarget()
     {
-        Transform nearlestTarget = null;
-        // Picks the enemy that has travelled farthest along its path, not the closest; enemies
-        // with passed distance 0 are never picked.
+        Transform mostAdvancedTarget = null;
+        // Enemies with passed distance 0 are never picked.
         float highestDistance = 0;
 
         var enemies = GameObject.FindGameObjectsWithTag("Enemy");
@@ -509,13 +508,13 @@ public class TowerController : MonoBehaviour, ITower
 
                 if (passedDistance > highestDistance && IsPositionInsideShotRange(enemy.transform.position))
                 {
-                    nearlestTarget = enemy.transform;
+                    mostAdvancedTarget = enemy.transform;
                     highestDistance = passedDistance;
                 }
             }
         }
 
-        return nearlestTarget;
+        return mostAdvancedTarget;
     }
 
     void FindRandomTarget()
