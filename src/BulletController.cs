@@ -95,7 +95,7 @@ public class BulletController : MonoBehaviour
             // before it turns hard.
             if (_flyTime < _startRocketFlyTime)
             {
-                distance = distance *= 1.5f;
+                distance *= 1.5f;
             }
             
             _tr.Translate(_tr.up.normalized * distance, Space.World);

@@ -274,7 +274,7 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
                 GameObject gameObjectBlock = _builder.AddLevelObject(_currentBlockType, clickPosition);
                 _decorationObjects.Add(gameObjectBlock);
                 LevelData.LevelObject levelObject = new LevelData.LevelObject();
-                levelObject.position = (Vector2)clickPosition;
+                levelObject.position = clickPosition;
                 levelObject.type = (int)_currentBlockType;
                 _levelData.objects.Add(levelObject);
             }

@@ -59,7 +59,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
                         _cursorTowerRangeCircleTransform.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 100f / 255f);
                         // The shift is taken back off so the cursor sprite sits over the whole
                         // footprint, while indexPosition stays on the anchor cell.
-                        Vector3 translation = (Vector3)(centerPosition - new Vector2(cellsShift.x, cellsShift.y));
+                        Vector3 translation = centerPosition - new Vector2(cellsShift.x, cellsShift.y);
                         _cursorTransform.position = translation;
                         // The tower preview follows the raw pointer, not the snapped cell.
                         _cursorTowerTransform.position = new Vector3(worldPosition.x, worldPosition.y, 0);
@@ -196,9 +196,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
         int x = worldPoint.x > 0f ? (int)(worldPoint.x + 0.5f) : (int)(worldPoint.x - 0.5f);
         int y = worldPoint.y > 0f ? (int)(worldPoint.y + 0.5f) : (int)(worldPoint.y - 0.5f);
 
-        Vector2 centerPosition = new Vector2(x, y); 
-
-        return centerPosition;
+        return new Vector2(x, y);
     }
 
     /// <summary>
@@ -210,9 +208,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
         int x = worldPoint.x > 0f ? (int)(worldPoint.x + 0.5f) : (int)(worldPoint.x - 0.5f);
         int y = worldPoint.y > 0f ? (int)(worldPoint.y + 0.5f) : (int)(worldPoint.y - 0.5f);
 
-        Vector2Int gridPosition = new Vector2Int(_gridCenter.y - y, _gridCenter.x + x); 
-
-        return gridPosition;
+        return new Vector2Int(_gridCenter.y - y, _gridCenter.x + x);
     }
 
     private bool IsPointerOverUIObject() {
@@ -252,7 +248,7 @@ public class EditorGrid : MonoBehaviour, ILevelGridGeneratable {
         if (_lineRenderer == null) {
             _lineRenderer = GetComponent<LineRenderer>();
             if (_lineRenderer == null) {
-                _lineRenderer = gameObject.AddComponent<LineRenderer>() as LineRenderer;
+                _lineRenderer = gameObject.AddComponent<LineRenderer>();
             }
         }
         _lineRenderer.positionCount = 4;

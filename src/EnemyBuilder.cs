@@ -128,9 +128,7 @@ public class EnemyBuilder : IEnemyBuilder {
         }
 
         GameObject enemyPrefab = (GameObject)Resources.Load("Enemies/" + prefabName, typeof(GameObject));
-        GameObject enemy = GameObject.Instantiate(enemyPrefab);
-
-        return enemy;
+        return GameObject.Instantiate(enemyPrefab);
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ public class EnemyController : MonoBehaviour {
         _tr = transform;
         _animationPlayer = GetComponent<SpineAnimationPlayer>();
         if (_healthBarPrefab != null) {
-            _healthBar = (GameObject.Instantiate(_healthBarPrefab, _tr) as GameObject).transform;
+            _healthBar = GameObject.Instantiate(_healthBarPrefab, _tr).transform;
             _healthBar.position += new Vector3 (0f, _healthAdditionalY, 0f);
             _initialHealthScale = _healthBar.localScale.x;
         } else {

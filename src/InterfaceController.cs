@@ -450,8 +450,7 @@ public class InterfaceController : MonoBehaviour, IDragButtonsDelegate
 
     public void SelectBuyTowerButton(int type)
     {
-        bool successed = _delegate.PreviewTower(type);
-        if (successed)
+        if (_delegate.PreviewTower(type))
         {
             CancelBuildButton();
         }

@@ -278,9 +278,7 @@ public class LevelBuilder2d : MonoBehaviour
 
             if (towerObjectsList != null)
             {
-                GameObject towerObject = tower.gameObject;
-
-                towerObjectsList.Add(towerObject);
+                towerObjectsList.Add(tower.gameObject);
             }
         }
 
@@ -320,9 +318,7 @@ public class LevelBuilder2d : MonoBehaviour
 
         // Result is (row, column). Continuing the 8x6 example, world (-3.5, 2.5) gives (0, 0) and
         // world (0.5, -0.5) gives (3, 4).
-        Vector2Int cell = new Vector2Int(y, x);
-
-        return cell;
+        return new Vector2Int(y, x);
     }
 
     /// <summary>
@@ -724,7 +720,7 @@ public class LevelBuilder2d : MonoBehaviour
                     // stays 0.
                     if (pathFinder != null)
                     {
-                        Vector2 second_point = (Vector2) pathFinder.GetMovePoint(1);
+                        Vector2 second_point = pathFinder.GetMovePoint(1);
 
                         if (second_point.x == currentPosition.x)
                         {

@@ -7,9 +7,6 @@ class LevelReader
         // Loads Resources/Levels/<level> as JSON; a missing asset leaves reader null and throws on
         // .text.
         var reader = Resources.Load("Levels/" + level.ToString()) as TextAsset;
-        var readText = reader.text;
-        var serializedTurretDatas = JsonUtility.FromJson<LevelData>(readText);
-
-        return serializedTurretDatas;
+        return JsonUtility.FromJson<LevelData>(reader.text);
     }
 }

@@ -80,8 +80,8 @@ public class MoveByDrag : MonoBehaviour
             {
                 Touch touch = Input.GetTouch(0);
 
-                Vector3 touchDeltaPosition = Camera.main.ScreenToWorldPoint((Vector3) touch.position);
-                Vector3 oldPos = Camera.main.ScreenToWorldPoint((Vector3) (touch.position - touch.deltaPosition));
+                Vector3 touchDeltaPosition = Camera.main.ScreenToWorldPoint(touch.position);
+                Vector3 oldPos = Camera.main.ScreenToWorldPoint(touch.position - touch.deltaPosition);
                 Vector3 touchDeltaPosCorrect = touchDeltaPosition - oldPos;
                 _tr.Translate(-touchDeltaPosCorrect.x * speed, -touchDeltaPosCorrect.y * speed, 0);
             }

@@ -14,7 +14,7 @@ public class MyCameraWidthScale : MonoBehaviour
 
     void Start()
     {
-        float aspectRatio = (float)Screen.height / (float)Screen.width;
+        float aspectRatio = (float)Screen.height / Screen.width;
         float newOrthographicSize = _value * aspectRatio / 2f;
         
         if (newOrthographicSize > MAX_CAMERA_ORTHOGRAPHIC_SIZE)

@@ -323,7 +323,7 @@ public class TowerController : MonoBehaviour, ITower
 
     private bool IsPositionInsideShotRange(Vector2 position)
     {
-        float distance = Vector2.Distance(position, (Vector2)_tr.position);
+        float distance = Vector2.Distance(position, _tr.position);
         if (distance <= _range)
         {
             return true;
@@ -543,11 +543,9 @@ public class TowerController : MonoBehaviour, ITower
 
             if (activeEnemiesInRange.Count > 0)
             {
-                GameObject[] activeEnemiesArray = activeEnemiesInRange.ToArray();
-
                 // Random.Range with ints excludes the upper bound, so the index stays valid.
                 int randomIndex = Random.Range(0, activeEnemiesInRange.Count);
-                _target = activeEnemiesArray[randomIndex].transform;
+                _target = activeEnemiesInRange[randomIndex].transform;
             }
         }
         else

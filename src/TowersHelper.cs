@@ -169,9 +169,8 @@ public class TowersHelper : MonoBehaviour
         // Sell price is half of all money paid up to this level, rounded down to a multiple of 10;
         // e.g. Simple level 2: 50+110=160, half 80, result 80; Simple level 1: 25 becomes 20.
         int selPrice = summPrice / 2;
-        int selPriceMultipler10 = selPrice - (selPrice % 10);
 
-        return selPriceMultipler10;
+        return selPrice - (selPrice % 10);
     }
 
     /// <summary>
