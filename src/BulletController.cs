@@ -204,9 +204,9 @@ public class BulletController : MonoBehaviour
             CameraShaker.Shake();
             if (_audio != null) 
             {
-                // The explosion sound is skipped once a shared tower counter reaches 3, which
-                // limits how many clips overlap.
-                if (TowerController.sShotsWithSoundWhileLastMoment < 3) 
+                // The explosion sound is skipped once the shared tower counter reaches its maximum,
+                // which limits how many clips overlap.
+                if (TowerController.sShotsWithSoundWhileLastMoment < TowerController.cMaximumShotsWithSoundCount) 
                 {
                     AudioSource.PlayClipAtPoint(_audio, Vector3.zero, 0.4f);
                 }

@@ -80,8 +80,8 @@ public class EnemyBuilder : IEnemyBuilder {
             Debug.Log("Use enemy from pool");
         }
 
-        // 1.3 is the base speed in world units per second before the per-type multiplier.
-        float speed      = 1.3f * Constants.GetEnemySpeedMultipler(type);
+        // The base speed is in world units per second, before the per-type multiplier.
+        float speed      = Constants.DEFAULT_ENEMY_SPEED * Constants.GetEnemySpeedMultipler(type);
         bool slowResist  = type == EnemyType.SlowResist;
         int damage       = Constants.GetEnemyDamage(type);
 

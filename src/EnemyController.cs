@@ -62,7 +62,7 @@ public class EnemyController : MonoBehaviour {
     void OnEnable() {
         _currentMovePointNumber = 0;
         _speedRatio             = 1f;
-        _lastDistance           = 1f;
+        _lastDistance           = _maxLastDistance;
         _collidedWithEndPoint   = false;
         _passedDistance         = 0f;
         if (_healthBar != null) {
@@ -265,7 +265,7 @@ public class EnemyController : MonoBehaviour {
         // Only a stronger or equal slow replaces the current one and restarts its timer.
         if (newRatio <= _speedRatio) {
             _speedRatio = newRatio;
-            _slowDuration = 0.1f;
+            _slowDuration = Constants.SLOW_DURATION;
             if (_animationPlayer != null) {
                 _animationPlayer.SetSpeedScale(_speedRatio);
             }

@@ -15,9 +15,9 @@ public class GameData
     private static int CalculateTotalStars() 
     {
         int totalStars = 0;
-        // Sums levels 1 to 50 only. Stars saved for a level number outside that range never count
-        // toward the total.
-        for (int i = 1; i <= 50; i++) 
+        // Sums levels 1 to LEVELS_COUNT only. Stars saved for a level number outside that range
+        // never count toward the total.
+        for (int i = 1; i <= Constants.LEVELS_COUNT; i++) 
         {
             totalStars += GameData.GetData(DataKey.LevelStars, i);
         }

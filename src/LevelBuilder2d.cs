@@ -229,8 +229,8 @@ public class LevelBuilder2d : MonoBehaviour
                 GameObject createdCellObject;
                 // Codes 10 to 20 are tied to a route. objectType % 10 picks the PathFinder, so 10
                 // to 13 use routes 0 to 3 and 20 uses route 0.
-                if (objectType >= 10 &&
-                    objectType <= 20)
+                if (objectType >= (int)BlockType.Road10 &&
+                    objectType <= (int)BlockType.Road20)
                 {
                     createdCellObject = CreateObjectAtPosition(objectType, currentPosition,
                                                                pathFinders[objectType % 10]);
@@ -745,9 +745,9 @@ public class LevelBuilder2d : MonoBehaviour
                         }
                     }
 
-                    // Code 1 is passed for the road under the spawner. It is created with its own
-                    // position offset, independent of this object.
-                    GameObject roadForSpawner = CreateObjectAtPosition(1, currentPosition,
+                    // A road is made under the spawner. It is created with its own position offset,
+                    // independent of this object.
+                    GameObject roadForSpawner = CreateObjectAtPosition((int)BlockType.Road, currentPosition,
                                                                        pathFinder, mergeToOneCell: false);
                     createdObject = Instantiate(startPoint);
 
@@ -763,7 +763,7 @@ public class LevelBuilder2d : MonoBehaviour
                 // Code 20 is a route end. It sits on a road tile the same way a spawner does.
                 case (int) BlockType.Road20:
 
-                    GameObject roadForEnd = CreateObjectAtPosition(1, currentPosition, pathFinder, mergeToOneCell: false);
+                    GameObject roadForEnd = CreateObjectAtPosition((int)BlockType.Road, currentPosition, pathFinder, mergeToOneCell: false);
                     createdObject = Instantiate(endPoint);
 
                     if (mergeToOneCell)
@@ -775,7 +775,7 @@ public class LevelBuilder2d : MonoBehaviour
                 default:
                     Debug.LogError("Towers not allowed");
                     Debug.Log($"Trying to build tower. Object Type = {(BlockType)objectType}");
-                    GameObject backgroundForTower = CreateObjectAtPosition(2, currentPosition, pathFinder, mergeToOneCell: false);
+                    GameObject backgroundForTower = CreateObjectAtPosition((int)BlockType.Ground, currentPosition, pathFinder, mergeToOneCell: false);
 
                     // Tower type comes from the tens digit above 200, and the level comes from the
                     // last digit. Example: 231 gives type 3, level 1.
@@ -802,7 +802,7 @@ public class LevelBuilder2d : MonoBehaviour
 
         // Codes 211 to 253 already received an absolute position from AddTower. Adding
         // currentPosition again would place them twice as far out.
-        bool isEnvironment = (objectType >= 211 && objectType <= 253);
+        bool isEnvironment = (objectType >= (int)BlockType.TowerSimple1 && objectType <= (int)BlockType.TowerSniper3);
 
         if(!isEnvironment)
             createdObject.transform.localPosition = createdObject.transform.localPosition + currentPosition;

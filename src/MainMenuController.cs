@@ -70,7 +70,7 @@ public class MainMenuController : MonoBehaviour, IPurchaserDelegate
 
         // Shows at most one interstitial per menu instance, only without no-ads and after 3 or
         // more finished levels. The flag is set even when no helper is found.
-        if (!noAds && !_isAdShowed && GameData.GetData(DataKey.LevelFinished) >= 3)
+        if (!noAds && !_isAdShowed && GameData.GetData(DataKey.LevelFinished) >= Constants.LEVEL_FINISHED_TO_START_SHOW_AD)
         {
             GameObject adObject = GameObject.Find("AdMobHelper");
             AdMobHelper adController = adObject != null ? adObject.GetComponent<AdMobHelper>() : null;

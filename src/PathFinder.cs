@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PathFinder : IMovePointsKeeper
 {
-    private const int MAX_MOVE_POINTS = 40;
+    private const int MAX_MOVE_POINTS = Constants.MAX_LEVEL_MOVE_POINTS_COUNT;
     private Vector3[] _movePointPositions;
     private int _maxNumber;
 

@@ -73,7 +73,7 @@ public class SelectLevelController : MonoBehaviour
             int starLevel = Constants.GetStarsNeededForLevel(levelNumber);
             bool isActivated = (levelMaxOpened + 1) >= levelNumber;
             bool isEnoughStar = (_totalStars >= starLevel);
-            bool isCanBePlayed = levelNumber <= 35;
+            bool isCanBePlayed = levelNumber <= Constants.DEVELOPED_LEVELS_COUNT;
             LevelButtonController lbc = _levelButtons[i].GetComponent<LevelButtonController>();
 
             bool isUnlocked = isActivated && isEnoughStar && isCanBePlayed;
