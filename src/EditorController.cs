@@ -287,10 +287,10 @@ public class EditorController : MonoBehaviour, ILevelGridDelegate
 
                 GameObject gameObjectBlock = _builder.AddTower(towerType, towerLevel, gridPosition, true).gameObject;
                 _towerObjects.Add(gameObjectBlock);
-                LevelData.TowerObject levelObject = new LevelData.TowerObject();
-                levelObject.position = gridPosition;
-                levelObject.type = towerType;
-                _levelData.towers.Add(levelObject);
+                LevelData.TowerObject towerObject = new LevelData.TowerObject();
+                towerObject.position = gridPosition;
+                towerObject.type = towerType;
+                _levelData.towers.Add(towerObject);
             }
             else
             {

@@ -25,21 +25,21 @@ public class MoveByDrag : MonoBehaviour
         if (!_isActive)
         {
             Vector2 moveVector = Vector2.zero;
-            float i = 1f - (Camera.main.pixelWidth - Input.mousePosition.x) / Camera.main.pixelWidth;
-            float j = 1f - (Camera.main.pixelHeight - Input.mousePosition.y) / Camera.main.pixelHeight;
+            float pointerFractionX = 1f - (Camera.main.pixelWidth - Input.mousePosition.x) / Camera.main.pixelWidth;
+            float pointerFractionY = 1f - (Camera.main.pixelHeight - Input.mousePosition.y) / Camera.main.pixelHeight;
 
-            if (i < 0.17f)
+            if (pointerFractionX < 0.17f)
             {
                 moveVector += new Vector2(-2f * Time.deltaTime, 0f);
             }
-            else if (i > 0.83f)
+            else if (pointerFractionX > 0.83f)
             {
                 moveVector += new Vector2(2f * Time.deltaTime, 0f);
             }
 
             if (!_leaveStartDragArea)
             {
-                if (j > 0.2f)
+                if (pointerFractionY > 0.2f)
                 {
                     _leaveStartDragArea = true;
                 }
@@ -47,11 +47,11 @@ public class MoveByDrag : MonoBehaviour
 
             if (_leaveStartDragArea)
             {
-                if (j < 0.1f)
+                if (pointerFractionY < 0.1f)
                 {
                     moveVector += new Vector2(0f, -2f * Time.deltaTime);
                 }
-                else if (j > 0.66f)
+                else if (pointerFractionY > 0.66f)
                 {
                     moveVector += new Vector2(0f, 2f * Time.deltaTime);
                 }
