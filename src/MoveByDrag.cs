@@ -80,9 +80,9 @@ public class MoveByDrag : MonoBehaviour
             {
                 Touch touch = Input.GetTouch(0);
 
-                Vector3 touchDeltaPosition = Camera.main.ScreenToWorldPoint(touch.position);
+                Vector3 touchPosition = Camera.main.ScreenToWorldPoint(touch.position);
                 Vector3 oldPos = Camera.main.ScreenToWorldPoint(touch.position - touch.deltaPosition);
-                Vector3 touchDeltaPosCorrect = touchDeltaPosition - oldPos;
+                Vector3 touchDeltaPosCorrect = touchPosition - oldPos;
                 _tr.Translate(-touchDeltaPosCorrect.x * speed, -touchDeltaPosCorrect.y * speed, 0);
             }
             CheckBounds();
